@@ -37,7 +37,7 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
     #region FeatureMtpIndoor implementations
 
     /// <summary>
-    /// These three reads are answered one by one through ProcessMessage. HandleDimMessage only adds
+    /// These three reads are answered one by one through ProcessMessage. It only adds
     /// a row when the third reply arrives, so this order of requests matters.
     /// </summary>
     protected override void ApplyTempNodeUpdate(NetworkNode node)
@@ -51,7 +51,7 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
     /// Each reply carries two data bytes. They are combined in the opposite order to
     /// DimmingDeviceB: one byte is shifted up and the other added.
     /// </summary>
-    protected override void HandleDimMessage(CommunicationMessage message)
+    protected override void ProcessMessage(CommunicationMessage message)
     {
         var addr = message.Addr;
 
@@ -86,7 +86,7 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
 
     /// <summary>
     /// Reads the single dim level register and routes the reply to ProcessIncomingMessage instead
-    /// of HandleDimMessage.
+    /// of ProcessMessage.
     /// </summary>
     protected override void ApplyDimLevelNodeUpdate(NetworkNode node)
     {
@@ -106,7 +106,7 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
     /// Convert.ToUInt16 throws OverflowException for any value below 0 or above 65535. That happens
     /// before the bank is unlocked, so out-of-range input writes nothing.
     /// </summary>
-    protected override void ApplyTempRange(int dimStart, int dimStop, int switchOff, NetworkNode node)
+    protected override void ApplyDimRangeSwitch(int dimStart, int dimStop, int switchOff, NetworkNode node)
     {
         var dimStartArray = BitConverter.GetBytes(Convert.ToUInt16(dimStart));
         var dimStopArray = BitConverter.GetBytes(Convert.ToUInt16(dimStop));
@@ -135,7 +135,7 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
     /// <summary>
     /// Same as the three-value overload, but the switch-off register is left unchanged.
     /// </summary>
-    protected override void ApplyTempRange(int dimStart, int dimStop, NetworkNode node)
+    protected override void ApplyDimRangeNode(int dimStart, int dimStop, NetworkNode node)
     {
         var dimStartArray = BitConverter.GetBytes(Convert.ToUInt16(dimStart));
         var dimStopArray = BitConverter.GetBytes(Convert.ToUInt16(dimStop));

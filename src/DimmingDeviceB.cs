@@ -50,7 +50,7 @@ internal class DimmingDeviceB : MtpIndoorScriptBase
     /// The two reply bytes are combined in the reverse order of DimmingDeviceA, which matches the
     /// byte order used by the writes in this class.
     /// </summary>
-    protected override void HandleDimMessage(CommunicationMessage message)
+    protected override void ProcessMessage(CommunicationMessage message)
     {
         var addr = message.Addr;
 
@@ -103,7 +103,7 @@ internal class DimmingDeviceB : MtpIndoorScriptBase
     /// Convert.ToUInt16 rejects anything outside 0..65535 with OverflowException, before any bank
     /// access.
     /// </summary>
-    protected override void ApplyTempRange(int dimStart, int dimStop, int switchOff, NetworkNode node)
+    protected override void ApplyDimRangeSwitch(int dimStart, int dimStop, int switchOff, NetworkNode node)
     {
         var dimStartArray = BitConverter.GetBytes(Convert.ToUInt16(dimStart));
         var dimStopArray = BitConverter.GetBytes(Convert.ToUInt16(dimStop));
@@ -131,7 +131,7 @@ internal class DimmingDeviceB : MtpIndoorScriptBase
     /// <summary>
     /// Leaves the switch-off register untouched.
     /// </summary>
-    protected override void ApplyTempRange(int dimStart, int dimStop, NetworkNode node)
+    protected override void ApplyDimRangeNode(int dimStart, int dimStop, NetworkNode node)
     {
         var dimStartArray = BitConverter.GetBytes(Convert.ToUInt16(dimStart));
         var dimStopArray = BitConverter.GetBytes(Convert.ToUInt16(dimStop));

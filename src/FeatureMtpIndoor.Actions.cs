@@ -78,7 +78,7 @@ internal partial class NtcSettingFeature : EnabledFeature
     internal void SetNtcSetting(NtcSetting setting, NetworkNode node)
     {
         // disabled is rejected here and cannot be written as a selection.
-        if (setting == NtcSetting.disabled)
+        if (setting == NtcSetting.Disabled)
             throw new ArgumentOutOfRangeException(nameof(setting), Strings.ResourceText29);
 
         this.FeatureData[FeatureSet.MtpIndoor.SelectedNtcSetting].Rows.Clear();
@@ -131,14 +131,14 @@ internal partial class NtcSettingFeature : EnabledFeature
         // picking one.
         if (values.Count > 1)
         {
-            this.FeatureData[FeatureSet.MtpIndoor.SelectedNtcSetting].Rows.Add(NtcSetting.unknown);
+            this.FeatureData[FeatureSet.MtpIndoor.SelectedNtcSetting].Rows.Add(NtcSetting.Unknown);
             return;
         }
 
         // No set bit means no recognised selection, also stored as unknown.
         if (!values.Any())
         {
-            this.FeatureData[FeatureSet.MtpIndoor.SelectedNtcSetting].Rows.Add(NtcSetting.unknown);
+            this.FeatureData[FeatureSet.MtpIndoor.SelectedNtcSetting].Rows.Add(NtcSetting.Unknown);
             return;
         }
 

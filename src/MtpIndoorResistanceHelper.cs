@@ -37,15 +37,15 @@ static class MtpIndoorResistanceHelper
             MtpIndoorResistance resistance = resistances.ElementAt(index);
             // For the NTC3 option the model's values are used and the series resistor is zero.
             // Other options keep their stored values. Either way the result is named NTC3.
-            bool useModelValues = resistance.Name == MTPIndoorViewModelData.NtcOptions.NTC3;
+            bool useModelValues = resistance.Name == MTPIndoorViewModelData.NtcOptions.Ntc3;
 
             int betaValue = useModelValues ? model.BetaValue.Value : resistance.BetaValue;
             int resistanceValue = useModelValues ? model.ResistanceValue.Value : resistance.ResistanceValue;
             int seriesResistor = useModelValues ? 0 : resistance.SeriesResistor;
 
-            return new MtpIndoorResistance(MTPIndoorViewModelData.NtcOptions.NTC3, betaValue, resistanceValue, seriesResistor, true);
+            return new MtpIndoorResistance(MTPIndoorViewModelData.NtcOptions.Ntc3, betaValue, resistanceValue, seriesResistor, true);
         }
 
-        return new MtpIndoorResistance(MTPIndoorViewModelData.NtcOptions.NTC3, model.BetaValue.Value, model.ResistanceValue.Value, 0, true);
+        return new MtpIndoorResistance(MTPIndoorViewModelData.NtcOptions.Ntc3, model.BetaValue.Value, model.ResistanceValue.Value, 0, true);
     }
 }

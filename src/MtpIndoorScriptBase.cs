@@ -12,6 +12,9 @@ using FeatureMtpIndoor;
 /// </summary>
 internal abstract class MtpIndoorScriptBase : FeatureGenerics.Scripts.FeatureScript
 {
+    // The values of the temperature replies that came before the switch-off reply.
+    protected int _dimStart, _dimStop, _switchOff;
+
     #region <AbstractMembers>
 
     /// <summary>

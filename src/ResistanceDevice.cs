@@ -4,7 +4,7 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 #pragma warning disable 1591
 
@@ -13,6 +13,8 @@ using Utility.FeatureSet;
 /// </summary>
 internal class ResistanceDevice : DimmingDeviceB
 {
+    private int _betaValue;
+
     #region Constructors
 
     /// <summary>
@@ -23,7 +25,7 @@ internal class ResistanceDevice : DimmingDeviceB
         : base(commManager)
     {
         var dataTable = new DataTable(MtpIndoor.FeatureId);
-        dataTable.Columns.Add("BETA Value", typeof(int));
+        dataTable.Columns.Add("betaValue", typeof(int));
         dataTable.Columns.Add("Resistance", typeof(int));
 
         FeatureData.Add(MtpIndoor.Resistance, dataTable);

@@ -208,5 +208,30 @@ namespace FeatureMtpIndoor
         {
             get { return ResourceLookup.GetString(StringLookup.je(37029), resourceCulture); }
         }
+
+        internal static string StartDimMaxWarning
+        {
+            get { return ResourceLookup.GetString("StartDimMaxWarning", resourceCulture); }
+        }
+
+        internal static string DistanceToStartDimWarning
+        {
+            get { return ResourceLookup.GetString("DistanceToStartDimWarning", resourceCulture); }
+        }
+
+        internal static string DistanceWarningDegree
+        {
+            get { return ResourceLookup.GetString("DistanceWarningDegree", resourceCulture); }
+        }
+
+        internal static string StopDimMaxWarning
+        {
+            get { return ResourceLookup.GetString("StopDimMaxWarning", resourceCulture); }
+        }
+
+        internal static string DistanceToTurnOffWarning
+        {
+            get { return ResourceLookup.GetString("DistanceToTurnOffWarning", resourceCulture); }
+        }
     }
 }

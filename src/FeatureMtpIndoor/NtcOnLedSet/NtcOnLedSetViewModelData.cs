@@ -1,6 +1,5 @@
 using System;
 using FeatureGenerics;
-using FeatureGenerics.Extensions;
 using FeatureGenerics.ViewModel;
 using FeatureGenerics.Validator;
 
@@ -25,9 +24,10 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         public NtcOnLedSetViewModelData(string featureId, string readableName, int featureVersion = 1, int? featureIdExtension = null)
             : base(featureId, readableName, NtcOnLedSetValidation.ValidateResistanceModel, NtcOnLedSetValidation.CorrectResistanceModel, featureVersion, featureIdExtension)
         {
-            // Ranges and defaults are set here, after the base has built the parameters;
-            // Resistancevalue and Betavalue get their bounds, the turn-off point is set on at 60
-            // within 50 to 100, and the dim level is 80 within 0 to 100.
+            // Ranges and defaults are set here, after the base has built the parameters; the
+            // turn-off point is set on at 60 within 50 to 100, and the dim level is 80 within 0 to
+            // 100. Resistancevalue and Betavalue keep the base's 0 to 65535, which holds the 0 that
+            // Copy sets.
             SetDefaultOfParameters();
         }
 
@@ -230,10 +230,6 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         {
             HasEnabled = false;
             ShowAocWarning = false;
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Resistancevalue]).Min = 1;
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Resistancevalue]).Max = 99;
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Betavalue]).Min = 5;
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Betavalue]).Max = 50;
             ((Parameter<bool>)Parameters[MTPIndoorParameters.HasTurnOffPoint]).Value = true;
             ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RTurnOff.Min = 50;
             ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RTurnOff.Max = 100;

@@ -30,8 +30,9 @@ namespace FeatureMtpIndoor.Tests
     {
         internal const ushort IndoorBank = 0x34;
 
-        private Host(IFeaturePlugin plugin, string scriptId, int featureVersion, IDeviceProperties properties)
+        private Host(IFeaturePlugin plugin, string scriptId, int featureVersion, IDeviceProperties properties, StandInDriver driver)
         {
+            Driver = driver;
             Model = plugin.GetViewModel(featureVersion, plugin.FeatureId, plugin.FeatureId);
             plugin.InitializeViewModel(properties, Model);
             Handler = plugin.GetDataHandler(Model, null);
@@ -40,7 +41,7 @@ namespace FeatureMtpIndoor.Tests
             Handler.ErrorMessage += (title, message) => Errors.Add(title);
         }
 
-        internal StandInDriver Driver { get; } = new StandInDriver();
+        internal StandInDriver Driver { get; }
 
         internal FeatureViewModel Model { get; }
 
@@ -50,9 +51,12 @@ namespace FeatureMtpIndoor.Tests
 
         internal List<string> Errors { get; } = new List<string>();
 
-        internal static Host Open(IFeaturePlugin plugin, string scriptId, int featureVersion = 1, IDeviceProperties properties = null)
+        /// <summary>
+        /// Opens the plug-in as the host does, against its own driver or the one given.
+        /// </summary>
+        internal static Host Open(IFeaturePlugin plugin, string scriptId, int featureVersion = 1, IDeviceProperties properties = null, StandInDriver driver = null)
         {
-            return new Host(plugin, scriptId, featureVersion, properties ?? new DeviceProperties());
+            return new Host(plugin, scriptId, featureVersion, properties ?? new DeviceProperties(), driver ?? new StandInDriver());
         }
 
         internal void Write()

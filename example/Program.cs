@@ -80,8 +80,20 @@ while ((line = Console.ReadLine()) != null)
                 handler.TempModel = (FeatureViewModel)model.Clone();
                 handler.ReadEnabled();
                 handler.ReadConfiguration();
+                var same = model.EqualsViewModelFromDevice(handler.TempModel, true, true);
                 model.Copy(handler.TempModel);
-                Console.WriteLine("read");
+                Console.WriteLine($"read: {(same ? "same as" : "differs from")} the view model");
+                break;
+            case "correct":
+                model.ValidateAndCorrect();
+                Console.WriteLine("corrected");
+                break;
+            case "summary":
+                foreach (var item in model.Parameters.Values)
+                {
+                    Summary(item.Serialize(), "");
+                }
+
                 break;
             case "show":
                 Console.WriteLine($"FeatureEnabled = {model.FeatureEnabled}");
@@ -90,6 +102,12 @@ while ((line = Console.ReadLine()) != null)
                 break;
             case "save":
                 var data = ((IFileDataHandler)handler).GetFeatureData(true);
+                if (data.ItemData.Count == 0)
+                {
+                    Console.WriteLine($"nothing saved to {words[1]}");
+                    break;
+                }
+
                 var dataSet = new DataSet(data.FeatureId);
                 dataSet.ExtendedProperties["FeatureVersion"] = data.FeatureVersion.ToString();
                 foreach (var item in data.ItemData.Values)
@@ -155,5 +173,15 @@ static void Show(object target, string prefix)
         }
 
         Console.WriteLine($"{prefix}{property.Name} = {valueProperty.GetValue(parameter)} {parameter.Status} {parameter.StatusMessage}".TrimEnd());
+    }
+}
+
+// Prints an item as the host passes it on, and its own items indented below it.
+static void Summary(SerializedFeatureItemData item, string indent)
+{
+    Console.WriteLine($"{indent}{item.Name} = {item.Value} {item.Unit}".TrimEnd());
+    foreach (var value in item.ItemValues)
+    {
+        Summary(value, indent + "  ");
     }
 }

@@ -64,6 +64,21 @@ namespace FeatureMtpIndoor.Tests
             Assert.Equal(((MTPIndoorViewModelData)host.Model).Schedule.RTurnOff.Value, read.Schedule.RTurnOff.Value);
         }
 
+        [Fact]
+        public void ModelReadFromTheDriverEqualsTheWrittenOneUntilASettingDiffers()
+        {
+            var host = Open(ScriptIds.NtcSettingFeature, AllNtcs);
+            var model = (MTPIndoorViewModelData)host.Model;
+
+            host.Write();
+            var read = host.Read();
+            var same = model.EqualsViewModelFromDevice(read, true, true);
+            model.Schedule.DimLevel.Value = 40;
+
+            Assert.True(same);
+            Assert.False(model.EqualsViewModelFromDevice(read, true, true));
+        }
+
         [Theory]
         [InlineData(ScriptIds.ResistanceDevice)]
         [InlineData(ScriptIds.EnabledFeature)]

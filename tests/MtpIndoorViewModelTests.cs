@@ -56,6 +56,22 @@ namespace FeatureMtpIndoor.Tests
             Assert.True(model.FeatureEnabled && model.HasEnabled);
         }
 
+        [Fact]
+        public void ScheduleSerializesItsFourItemsInOrder()
+        {
+            var schedule = Model(Host.Open(new FeatureMtpIndoor(), ScriptIds.DimmingDeviceA, 4)).Schedule;
+
+            var items = schedule.Serialize().ItemValues.Select(item => (item.Name, item.Value, item.Unit));
+
+            Assert.Equal(
+                new[]
+                {
+                    (schedule.DimLevel.ReadableName, "50", "%"), (schedule.RStartDim.ReadableName, "2263", "Ohm"),
+                    (schedule.RStopDim.ReadableName, "1757", "Ohm"), (schedule.RTurnOff.ReadableName, "1390", "Ohm"),
+                },
+                items);
+        }
+
         [Theory]
         [InlineData(2, false, false)]
         [InlineData(3, true, false)]

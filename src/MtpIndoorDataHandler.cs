@@ -99,17 +99,17 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 			// Loading works on a clone, so the live Model stays unchanged. The caller receives the
 			// new view model data.
 			MTPIndoorViewModelData mTPIndoorViewModelData = (MTPIndoorViewModelData)Model.Clone();
-			// When configuration loading is off, the clone is returned unchanged apart from
-			// validation.
+			FeatureItemData featureItemData = data.ItemData[FeatureSet.MtpIndoor.Values];
+			DataTable featureData = featureItemData.FeatureData;
+			// Files saved without the Enabled column keep the clone's current value.
+			if (allowLoadingEnabled && mTPIndoorViewModelData.HasEnabled && featureData.Columns.Contains("Enabled"))
+			{
+				mTPIndoorViewModelData.FeatureEnabled = (bool)featureData.Rows[0]["Enabled"];
+			}
+			// When configuration loading is off, the clone is returned unchanged apart from the
+			// enabled flag and validation.
 			if (allowLoadingConfiguration)
 			{
-				FeatureItemData featureItemData = data.ItemData[FeatureSet.MtpIndoor.Values];
-				DataTable featureData = featureItemData.FeatureData;
-				// Files saved without the Enabled column keep the clone's current value.
-				if (mTPIndoorViewModelData.HasEnabled && featureData.Columns.Contains("Enabled"))
-				{
-					mTPIndoorViewModelData.FeatureEnabled = (bool)featureData.Rows[0]["Enabled"];
-				}
 				MtpIndoorResistance resistance = GetDefaultNtcType(featureData);
 				mTPIndoorViewModelData.SelectedResistanceIndex.Value = Model.AvailableResistances.IndexOf(resistance);
 				if (mTPIndoorViewModelData.HasLedLightEngines)

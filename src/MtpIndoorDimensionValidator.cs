@@ -203,9 +203,10 @@ internal static class MtpIndoorDimensionValidator
         }
 
         // The turn-off is aligned only after start and stop are settled, because its spacing is
-        // measured from the corrected stop value.
+        // measured from the corrected stop value; it is clipped into its range first.
         if (tempModel.HasTurnOffPoint.Value)
         {
+            tempModel.Schedule.RTurnOff.Clip();
             ValidateClipActive(tempModel, resistance);
         }
         else

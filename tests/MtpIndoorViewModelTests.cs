@@ -175,6 +175,7 @@ namespace FeatureMtpIndoor.Tests
         [InlineData(17107, 15884, 0, false, 17107, 14236, 1390)]
         [InlineData(2273, 1766, 1682, true, 2273, 1766, 1564)]
         [InlineData(2273, 1035, 1013, true, 2273, 1131, 1013)]
+        [InlineData(2273, 1766, 800, true, 2273, 1766, 991)]
         public void CorrectionRestoresTheRangesAndGaps(int start, int stop, int turnOff, bool hasTurnOffPoint, int newStart, int newStop, int newTurnOff)
         {
             var model = Detached(start, stop, turnOff, hasTurnOffPoint);
@@ -198,7 +199,12 @@ namespace FeatureMtpIndoor.Tests
             model.SelectedResistanceIndex.Value = 0;
             model.LightEnginesEnabled.Value = false;
             model.Schedule.DimLevel.Value = 60;
+            model.FeatureEnabled = false;
 
+            var configurationOnly = (MTPIndoorViewModelData)host.Files.SetFeatureData(data, false, true);
+            var enabledOnly = (MTPIndoorViewModelData)host.Files.SetFeatureData(data, true, false);
+            Assert.Equal((false, 30), (configurationOnly.FeatureEnabled, configurationOnly.Schedule.DimLevel.Value));
+            Assert.Equal((true, 60), (enabledOnly.FeatureEnabled, enabledOnly.Schedule.DimLevel.Value));
             var loaded = (MTPIndoorViewModelData)host.Files.SetFeatureData(data, true, true);
 
             Assert.Equal(new[] { "Values", "LedLightEnginesEnabled" }, data.ItemData.Keys);

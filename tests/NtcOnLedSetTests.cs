@@ -92,6 +92,7 @@ namespace FeatureMtpIndoor.Tests
             host.Model.Validate();
 
             Assert.Equal(30000, Model(host).ResistanceStartDim.Value);
+            Assert.Equal((3895, 47000), (Model(host).BetaValue.Value, Model(host).ResistanceValue.Value));
             Assert.True(host.Model.IsValid);
             Assert.Empty(host.Errors);
         }

@@ -26,8 +26,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         {
             // Ranges and defaults are set here, after the base has built the parameters; the
             // turn-off point is set on at 60 within 50 to 100, and the dim level is 80 within 0 to
-            // 100. Resistancevalue and Betavalue keep the base's 0 to 65535, which holds the 0 that
-            // Copy sets.
+            // 100. Resistancevalue and Betavalue keep the base's 0 to 65535.
             SetDefaultOfParameters();
         }
 
@@ -146,13 +145,11 @@ namespace FeatureMtpIndoor.NtcOnLedSet
             }
 
             ShowAocWarning = concreteModel.ShowAocWarning;
-            // After copying, Betavalue and Resistancevalue are forced to 0, so they never carry
-            // over from the source model.
+            // Every parameter, Betavalue and Resistancevalue included, carries over from the source
+            // model.
             base.Copy(model);
 
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Betavalue]).Value = 0;
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Resistancevalue]).Value = 0;
-            // Raised last so listeners see the zeroed values.
+            // Raised last so listeners see the copied values.
             InvokeViewModelChanged(false);
         }
 

@@ -120,9 +120,7 @@ internal class MtpOutdoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 
         ExecuteReadWriteFunction(() => mtpScript.QueueReadSettings(ReadNode), FeatureSet.MtpOutdoor.Values);
 
-        // Reading the configuration queues a write of the extend state to the read node, so that
-        // node's state is set before the selected resistance reply arrives.
-        ExecuteReadWriteFunction(() => mtpScript.QueueWriteExtendState(ModelData.HasMTPExtend, ReadNode),
+        ExecuteReadWriteFunction(() => mtpScript.QueueReadSelectedResistance(ModelData.HasMTPExtend, ReadNode),
             FeatureSet.MtpOutdoor.SelectedResistance);
     }
 

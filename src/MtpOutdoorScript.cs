@@ -98,7 +98,7 @@ internal class MtpOutdoorScript : MtpOutdoorScriptBase
     }
 
     /// <summary>
-    /// <see cref="MtpOutdoorScriptBase.QueueWriteExtendState"/> implementation
+    /// <see cref="MtpOutdoorScriptBase.QueueReadSelectedResistance"/> implementation
     /// </summary>
     /// <param name="hasMtpExtend">Represents whether or not the MTP output device supports the extend setting</param>
     /// <param name="node">The network node on which to execute the requested feature</param>

@@ -69,10 +69,9 @@ internal abstract class MtpOutdoorScriptBase : FeatureScript
     /// </summary>
     /// <param name="hasMtpExtend">Represents whether or not the MTP output device supports the extend setting.</param>
     /// <param name="node">Network node on which to execute the requested feature.</param>
-    internal void QueueWriteExtendState(bool hasMtpExtend, NetworkNode node)
+    internal void QueueReadSelectedResistance(bool hasMtpExtend, NetworkNode node)
     {
-        // Despite its name, this method queues a read of the selected resistance, and of the
-        // extend value when hasMtpExtend is true. It writes nothing.
+        // Reads the extend value too when hasMtpExtend is true.
         FeatureData[FeatureSet.MtpOutdoor.SelectedResistance].Clear();
         QueueAction(() => ReadSelectedResistance(hasMtpExtend, node), FeatureSet.MtpOutdoor.SelectedResistance, ReadWriteStatus.Read, node);
     }

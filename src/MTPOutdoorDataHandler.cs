@@ -26,8 +26,7 @@ internal class MtpOutdoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
         if (!ModelData.IsValid)
         {
             var title = string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
-            string message = null;
-            InvokeErrorMessage(title, message);
+            InvokeErrorMessage(title, null);
             return data;
         }
 
@@ -64,8 +63,7 @@ internal class MtpOutdoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
         {
             var eventTitle = string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues,
                 FeatureId);
-            string eventMessage = null;
-            InvokeErrorMessage(eventTitle, eventMessage);
+            InvokeErrorMessage(eventTitle, null);
             return null;
         }
 
@@ -179,8 +177,7 @@ internal class MtpOutdoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
     {
         var table = new DataTable();
         table.Columns.Add(FeatureSet.MtpOutdoor.SelectedResistance, typeof(int));
-        int stateResistance = ((MTPOutdoorViewModel)Model).SelectedResistance.Value;
-        table.Rows.Add(stateResistance);
+        table.Rows.Add(ModelData.SelectedResistance.Value);
         return table;
     }
 

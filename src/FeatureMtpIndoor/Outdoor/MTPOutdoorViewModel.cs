@@ -50,7 +50,7 @@ namespace FeatureMtpIndoor.Outdoor
         {
             // Attach and detach must name the same parameters and handlers. Otherwise a copy
             // leaves a handler attached twice or never detaches it.
-            Parameters[MTPOutdoorParameters.SelectedResistance].ParameterChanged += OnPropertyChangedHandler;
+            Parameters[MTPOutdoorParameters.SelectedResistance].ParameterChanged += OnSelectedResistanceChangedHandler;
             Parameters[MTPOutdoorParameters.Schedule].ParameterChanged += OnScheduleChangedHandler;
         }
 
@@ -58,7 +58,7 @@ namespace FeatureMtpIndoor.Outdoor
         /// <summary><see cref="MTPOutdoorViewModelData.UnsubscribeEvents"/></summary>
         public override void UnsubscribeEvents()
         {
-            Parameters[MTPOutdoorParameters.SelectedResistance].ParameterChanged -= OnPropertyChangedHandler;
+            Parameters[MTPOutdoorParameters.SelectedResistance].ParameterChanged -= OnSelectedResistanceChangedHandler;
             Parameters[MTPOutdoorParameters.Schedule].ParameterChanged -= OnScheduleChangedHandler;
         }
         #endregion
@@ -69,7 +69,7 @@ namespace FeatureMtpIndoor.Outdoor
         /// </summary>
         /// <param name="sender">Sender object.</param>
         /// <param name="eventArgs">Arguments.</param>
-        private void OnPropertyChangedHandler(object sender, EventArgs eventArgs)
+        private void OnSelectedResistanceChangedHandler(object sender, EventArgs eventArgs)
         {
             // Limits are rebuilt for the new probe before ValidateAndCorrect, so start and stop
             // are clipped against that probe's range and not the previous one's.

@@ -41,13 +41,13 @@ namespace FeatureMtpIndoor.Outdoor
                 }
 
                 _hasMTPExtend = value;
-                ((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Max = _hasMTPExtend ? Constants.GetInt32(3) : Constants.GetInt32(0);
-                ((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Min = Constants.GetInt32(2);
+                SelectedResistance.Max = _hasMTPExtend ? Constants.GetInt32(3) : Constants.GetInt32(0);
+                SelectedResistance.Min = Constants.GetInt32(2);
                 // Enabling the extension also selects the extended probe. Disabling it leaves the
                 // value for the next clip to bring within the new maximum.
                 if (_hasMTPExtend)
                 {
-                    ((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Value = Constants.GetInt32(3);
+                    SelectedResistance.Value = Constants.GetInt32(3);
                 }
             }
         }
@@ -138,7 +138,7 @@ namespace FeatureMtpIndoor.Outdoor
         // Called after resistance was changed.
         public void InitSelectedResistance()
         {
-            int selectedResistance = ((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Value;
+            int selectedResistance = SelectedResistance.Value;
             // A value of 0 falls back to the base gap and maximum without looking at the extension
             // flag.
             if (selectedResistance == 0)
@@ -149,7 +149,7 @@ namespace FeatureMtpIndoor.Outdoor
                 return;
             }
 
-            if (((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Value == Constants.GetInt32(0))
+            if (SelectedResistance.Value == Constants.GetInt32(0))
             {
                 MinValueDistance = _hasMTPExtend ? Constants.GetInt32(19) : Constants.GetInt32(6);
                 _maxTemperature = _hasMTPExtend ? Constants.GetInt32(33) : Constants.GetInt32(32);
@@ -157,13 +157,13 @@ namespace FeatureMtpIndoor.Outdoor
                 return;
             }
 
-            if (((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Value == Constants.GetInt32(3))
+            if (SelectedResistance.Value == Constants.GetInt32(3))
             {
                 // For this probe, start and stop are overwritten with fixed values before the
                 // limits are recalculated, so any earlier user settings are lost.
                 _maxTemperature = _hasMTPExtend ? Constants.GetInt32(33) : Constants.GetInt32(32);
-                ((MTPOutdoorSchedule)Parameters[MTPOutdoorParameters.Schedule]).TempStopDim.Value = Constants.GetInt32(34);
-                ((MTPOutdoorSchedule)Parameters[MTPOutdoorParameters.Schedule]).TempStartDim.Value = Constants.GetInt32(35);
+                Schedule.TempStopDim.Value = Constants.GetInt32(34);
+                Schedule.TempStartDim.Value = Constants.GetInt32(35);
                 UpdateLimits();
             }
         }
@@ -186,12 +186,12 @@ namespace FeatureMtpIndoor.Outdoor
 		/// <summary><see cref="FeatureViewModel.ExtendedEquals(FeatureViewModel)"/></summary>
         public override bool ExtendedEquals(FeatureViewModel other)
         {
-            var otherSchedule = other as MTPOutdoorViewModelData;
-            if (otherSchedule == null) return false;
+            var otherData = other as MTPOutdoorViewModelData;
+            if (otherData == null) return false;
             
             // Only the extension flag is compared here. Parameter values are compared in
             // EqualsViewModelFromDevice.
-            return HasMTPExtend == otherSchedule.HasMTPExtend;
+            return HasMTPExtend == otherData.HasMTPExtend;
         }
         
         /// <summary><see cref="FeatureViewModel.InitializeParameterDictionary()"/></summary>
@@ -207,8 +207,8 @@ namespace FeatureMtpIndoor.Outdoor
         #region Protected methods
         private void UpdateLimits()
         {
-            ((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Max = _hasMTPExtend ? Constants.GetInt32(3) : Constants.GetInt32(0);
-            ((Parameter<int>) Parameters[MTPOutdoorParameters.SelectedResistance]).Min = Constants.GetInt32(2);
+            SelectedResistance.Max = _hasMTPExtend ? Constants.GetInt32(3) : Constants.GetInt32(0);
+            SelectedResistance.Min = Constants.GetInt32(2);
             Schedule.TempStartDim.Min = Constants.GetInt32(36);
             // Start max and stop min each keep the gap. For example, with a maximum of 100 and a
             // gap of 10, start can go up to 90 and stop must be at least the start minimum plus

@@ -98,31 +98,31 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 		{
 			// Loading works on a clone, so the live Model stays unchanged. The caller receives the
 			// new view model data.
-			MTPIndoorViewModelData mTPIndoorViewModelData = (MTPIndoorViewModelData)Model.Clone();
+			MTPIndoorViewModelData model = (MTPIndoorViewModelData)Model.Clone();
 			FeatureItemData featureItemData = data.ItemData[FeatureSet.MtpIndoor.Values];
 			DataTable featureData = featureItemData.FeatureData;
 			// Files saved without the Enabled column keep the clone's current value.
-			if (allowLoadingEnabled && mTPIndoorViewModelData.HasEnabled && featureData.Columns.Contains("Enabled"))
+			if (allowLoadingEnabled && model.HasEnabled && featureData.Columns.Contains("Enabled"))
 			{
-				mTPIndoorViewModelData.FeatureEnabled = (bool)featureData.Rows[0]["Enabled"];
+				model.FeatureEnabled = (bool)featureData.Rows[0]["Enabled"];
 			}
 			// When configuration loading is off, the clone is returned unchanged apart from the
 			// enabled flag and validation.
 			if (allowLoadingConfiguration)
 			{
 				MtpIndoorResistance resistance = GetDefaultNtcType(featureData);
-				mTPIndoorViewModelData.SelectedResistanceIndex.Value = Model.AvailableResistances.IndexOf(resistance);
-				if (mTPIndoorViewModelData.HasLedLightEngines)
+				model.SelectedResistanceIndex.Value = Model.AvailableResistances.IndexOf(resistance);
+				if (model.HasLedLightEngines)
 				{
 					// Files without the light-engine table keep the clone's current value.
 					if (data.ItemData.ContainsKey(FeatureSet.MtpIndoor.LedLightEnginesEnabled))
 					{
-						FeatureItemData featureItemData2 = data.ItemData[FeatureSet.MtpIndoor.LedLightEnginesEnabled];
-						mTPIndoorViewModelData.LightEnginesEnabled.Value = (bool)featureItemData2.FeatureData.Rows[0][FeatureSet.MtpIndoor.LedLightEnginesEnabled];
+						FeatureItemData ledLightEnginesItem = data.ItemData[FeatureSet.MtpIndoor.LedLightEnginesEnabled];
+						model.LightEnginesEnabled.Value = (bool)ledLightEnginesItem.FeatureData.Rows[0][FeatureSet.MtpIndoor.LedLightEnginesEnabled];
 					}
 				}
-				mTPIndoorViewModelData.BetaValue.Value = (int)featureData.Rows[0]["betaValue"];
-				mTPIndoorViewModelData.ResistanceValue.Value = (int)featureData.Rows[0]["Resistance"];
+				model.BetaValue.Value = (int)featureData.Rows[0]["betaValue"];
+				model.ResistanceValue.Value = (int)featureData.Rows[0]["Resistance"];
 				// Limits are applied only for the base feature id. Other ids that share this
 				// handler keep their thresholds as loaded.
 				if (base.FeatureId == FeatureSet.MtpIndoor.FeatureId)
@@ -130,35 +130,35 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 					// Resistance and beta must be assigned before the limits are applied. The
 					// schedule values are set afterwards, so a file's thresholds are kept, not
 					// clamped away by limits built from the old resistance.
-					MtpIndoorResistanceHelper.ApplyResistanceLimits(mTPIndoorViewModelData.Schedule, MtpIndoorResistanceHelper.BuildResistanceFromModel(mTPIndoorViewModelData));
+					MtpIndoorResistanceHelper.ApplyResistanceLimits(model.Schedule, MtpIndoorResistanceHelper.BuildResistanceFromModel(model));
 				}
-				mTPIndoorViewModelData.Schedule.DimLevel.Value = (int)featureData.Rows[0]["DimLevel"];
+				model.Schedule.DimLevel.Value = (int)featureData.Rows[0]["DimLevel"];
 				// RStartDim is stored under the "DimEnd" column and RStopDim under "DimStart" (see
 				// ToDataTable and HandleFeatureDataReceived). Loading must keep this same crossed
 				// mapping, or the two thresholds swap each time a file is saved and loaded.
-				mTPIndoorViewModelData.Schedule.RStartDim.Value = (int)featureData.Rows[0]["DimEnd"];
-				mTPIndoorViewModelData.Schedule.RStopDim.Value = (int)featureData.Rows[0]["DimStart"];
+				model.Schedule.RStartDim.Value = (int)featureData.Rows[0]["DimEnd"];
+				model.Schedule.RStopDim.Value = (int)featureData.Rows[0]["DimStart"];
 				// SwitchOff is always saved, but it is read back only when the model has a
 				// turn-off point.
-				if (mTPIndoorViewModelData.HasTurnOffPoint.Value)
+				if (model.HasTurnOffPoint.Value)
 				{
-					mTPIndoorViewModelData.Schedule.RTurnOff.Value = (int)featureData.Rows[0]["SwitchOff"];
+					model.Schedule.RTurnOff.Value = (int)featureData.Rows[0]["SwitchOff"];
 				}
 			}
-			mTPIndoorViewModelData.Validate();
-			return mTPIndoorViewModelData;
+			model.Validate();
+			return model;
 		}
 		return null;
 	}
 
 	public override void ReadEnabled()
 	{
-		EnabledFeature mtpScriptV = base.Script as EnabledFeature;
-		if (mtpScriptV != null)
+		EnabledFeature enabledScript = base.Script as EnabledFeature;
+		if (enabledScript != null)
 		{
 			base.ExecuteReadWriteFunction(delegate
 			{
-				mtpScriptV.RequestEnabled(ReadNode);
+				enabledScript.RequestEnabled(ReadNode);
 			}, FeatureSet.MtpIndoor.Enabled);
 		}
 	}
@@ -176,12 +176,12 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 				ntcSettingScript.RequestNtcSetting(ReadNode);
 			}, FeatureSet.MtpIndoor.SelectedNtcSetting);
 		}
-		ResistanceDevice mTPIndoorScriptV = mtpScript as ResistanceDevice;
-		if (mTPIndoorScriptV != null)
+		ResistanceDevice resistanceScript = mtpScript as ResistanceDevice;
+		if (resistanceScript != null)
 		{
 			base.ExecuteReadWriteFunction(delegate
 			{
-				mTPIndoorScriptV.ReadResistance(ReadNode);
+				resistanceScript.ReadResistance(ReadNode);
 			}, FeatureSet.MtpIndoor.Resistance);
 		}
 		base.ExecuteReadWriteFunction(delegate
@@ -196,19 +196,18 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 
 	public override void WriteEnabled()
 	{
-		EnabledFeature mtpScriptV = base.Script as EnabledFeature;
-		if (mtpScriptV != null)
+		EnabledFeature enabledScript = base.Script as EnabledFeature;
+		if (enabledScript != null)
 		{
 			base.ExecuteReadWriteFunction(delegate
 			{
-				mtpScriptV.SetEnabled(base.Model.FeatureEnabled, WriteNode);
+				enabledScript.SetEnabled(base.Model.FeatureEnabled, WriteNode);
 			}, FeatureSet.MtpIndoor.Enabled);
 		}
 	}
 
 	public override void WriteConfiguration()
 	{
-		List<MtpIndoorResistance> ntcResistanceItems = default(List<MtpIndoorResistance>);
 		MtpIndoorScriptBase mtpScript = (MtpIndoorScriptBase)base.Script;
 		// The values are copied into locals before the delegates run, so each write sends the
 		// model's values as they were when WriteConfiguration started.
@@ -236,28 +235,28 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 		{
 			mtpScript.SubmitDimLevel(dimLevel, WriteNode);
 		}, FeatureSet.MtpIndoor.DimLevel);
-		ResistanceDevice mTPIndoorScriptV = base.Script as ResistanceDevice;
-		if (mTPIndoorScriptV != null)
+		ResistanceDevice resistanceScript = base.Script as ResistanceDevice;
+		if (resistanceScript != null)
 		{
 			int resistance = Model.ResistanceValue.Value;
 			int betaValue = Model.BetaValue.Value;
 			base.ExecuteReadWriteFunction(delegate
 			{
-				mTPIndoorScriptV.WriteResistance(resistance, betaValue, WriteNode);
+				resistanceScript.WriteResistance(resistance, betaValue, WriteNode);
 			}, FeatureSet.MtpIndoor.Resistance);
 		}
 		NtcSettingFeature ntcSettingScript = mtpScript as NtcSettingFeature;
 		if (ntcSettingScript != null)
 		{
-			ntcResistanceItems = Model.AvailableResistances;
+			List<MtpIndoorResistance> ntcResistanceItems = Model.AvailableResistances;
 			// This guards against an index of Count or more, such as the one SetModelToNtcSetting
 			// sets for an unmatched option. A negative index is not checked here.
 			if (!(Model.SelectedResistanceIndex.Value < ntcResistanceItems.Count))
 			{
 				throw new ArgumentOutOfRangeException(FeatureMtpIndoor.Strings.ResourceText30);
 			}
-			MTPIndoorViewModelData.NtcOptions selectedsetting = ntcResistanceItems[Model.SelectedResistanceIndex.Value].Name;
-			NtcSetting ntcSetting = ConvertToNtcSetting(selectedsetting, Model.LightEnginesEnabled.Value);
+			MTPIndoorViewModelData.NtcOptions selectedOption = ntcResistanceItems[Model.SelectedResistanceIndex.Value].Name;
+			NtcSetting ntcSetting = ConvertToNtcSetting(selectedOption, Model.LightEnginesEnabled.Value);
 			base.ExecuteReadWriteFunction(delegate
 			{
 				ntcSettingScript.SetNtcSetting(ntcSetting, WriteNode);
@@ -349,19 +348,19 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 
 	private MtpIndoorResistance GetDefaultNtcType(DataTable table)
 	{
-		MTPIndoorViewModelData.NtcOptions nTCTypeName;
+		MTPIndoorViewModelData.NtcOptions ntcOption;
 		try
 		{
-			nTCTypeName = (MTPIndoorViewModelData.NtcOptions)Enum.Parse(typeof(MTPIndoorViewModelData.NtcOptions), (string)table.Rows[0]["SelectedNtcSetting"]);
+			ntcOption = (MTPIndoorViewModelData.NtcOptions)Enum.Parse(typeof(MTPIndoorViewModelData.NtcOptions), (string)table.Rows[0]["SelectedNtcSetting"]);
 		}
 		catch (ArgumentException)
 		{
 			InvokeErrorMessage(FeatureMtpIndoor.Strings.ResourceText01, null);
 			// A missing or unparsable option name falls back to Custom. A non-string cell throws
 			// InvalidCastException, which this catch does not handle.
-			nTCTypeName = MTPIndoorViewModelData.NtcOptions.Custom;
+			ntcOption = MTPIndoorViewModelData.NtcOptions.Custom;
 		}
-		MtpIndoorResistance mtpIndoorResistance = Model.AvailableResistances.SingleOrDefault((MtpIndoorResistance x) => x.Name == nTCTypeName);
+		MtpIndoorResistance mtpIndoorResistance = Model.AvailableResistances.SingleOrDefault((MtpIndoorResistance x) => x.Name == ntcOption);
 		if (mtpIndoorResistance == null)
 		{
 			InvokeErrorMessage(FeatureMtpIndoor.Strings.ResourceText01, null);

@@ -377,7 +377,7 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 		{
 			// The LED light engine setting takes precedence over the selected NTC option. With
 			// engines enabled, the option is ignored.
-			return NtcSetting.LedLightEnignes;
+			return NtcSetting.LedLightEngines;
 		}
 		switch (selectedOption)
 		{
@@ -398,7 +398,7 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
 	{
 		// Any LED-light-engine setting returns early and leaves SelectedResistanceIndex unchanged,
 		// because that setting names no NTC option.
-		if (selectedSetting == NtcSetting.LedLightEnignes)
+		if (selectedSetting == NtcSetting.LedLightEngines)
 		{
 			model.LightEnginesEnabled.Value = true;
 			return;

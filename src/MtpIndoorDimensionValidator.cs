@@ -11,25 +11,25 @@ internal static class MtpIndoorDimensionValidator
 
     internal static void ProcessModel(FeatureViewModel viewModel)
     {
-        MTPIndoorViewModelData temp = viewModel as MTPIndoorViewModelData;
+        MTPIndoorViewModelData model = viewModel as MTPIndoorViewModelData;
         
-        if (temp == null)
+        if (model == null)
         {
             throw new ArgumentException(string.Format(FeatureGenericStrings.Validator_IncorrectModelProvided, nameof(MTPIndoorViewModelData)));
         }
         
-        if (!temp.IsValid)
+        if (!model.IsValid)
         {
             return;
         }
 
-        if (temp.HasLedLightEngines && temp.LightEnginesEnabled.Value)
+        if (model.HasLedLightEngines && model.LightEnginesEnabled.Value)
         {
-            ValidateFullActive(temp);
+            ValidateFullActive(model);
             return;
         }
 
-        ValidateFullSuspended(temp);
+        ValidateFullSuspended(model);
     }
 
     internal static void ApplyModel(FeatureViewModel viewModel)
@@ -41,9 +41,7 @@ internal static class MtpIndoorDimensionValidator
             throw new ArgumentException(string.Format(FeatureGenericStrings.Validator_IncorrectModelProvided, nameof(MTPIndoorViewModelData)));
         }
 
-        var modelValid = tempModel.IsValid;
-
-        if (!modelValid)
+        if (!tempModel.IsValid)
         {
             return;
         }
@@ -207,7 +205,7 @@ internal static class MtpIndoorDimensionValidator
         if (tempModel.HasTurnOffPoint.Value)
         {
             tempModel.Schedule.RTurnOff.Clip();
-            ValidateClipActive(tempModel, resistance);
+            ValidateClipTurnOff(tempModel, resistance);
         }
         else
         {
@@ -219,7 +217,7 @@ internal static class MtpIndoorDimensionValidator
     /// Same idea for the turn-off: the turn-off is moved up by the shortfall when that fits under
     /// the upper bound, else stop is moved down.
     /// </summary>
-    private static void ValidateClipActive(MTPIndoorViewModelData tempModel, MtpIndoorResistance resistance)
+    private static void ValidateClipTurnOff(MTPIndoorViewModelData tempModel, MtpIndoorResistance resistance)
     {
         var doubleRStop = Calculation.ResistanceToTemperatureDouble(tempModel.Schedule.RStopDim.Value, resistance.BetaValue, resistance.ResistanceValue, resistance.SeriesResistor);
         var doubleRTurnOff = Calculation.ResistanceToTemperatureDouble(tempModel.Schedule.RTurnOff.Value, resistance.BetaValue, resistance.ResistanceValue, resistance.SeriesResistor);

@@ -14,14 +14,14 @@ static class MtpIndoorResistanceHelper
         // Two fixed temperatures are converted with the sensor's beta value, resistance and series
         // resistor. The first gives the upper bound and the second the lower bound.
         int maxResistanceVal = Calculation.TemperatureToResistance(Constants.GetDouble(1), resistance.BetaValue, resistance.ResistanceValue, resistance.SeriesResistor);
-        int invertedStopVal = Calculation.TemperatureToResistance(Constants.GetDouble(2), resistance.BetaValue, resistance.ResistanceValue, resistance.SeriesResistor);
+        int minResistanceVal = Calculation.TemperatureToResistance(Constants.GetDouble(2), resistance.BetaValue, resistance.ResistanceValue, resistance.SeriesResistor);
 
         // All three thresholds share the same Min and Max.
-        schedule.RStartDim.Min = invertedStopVal;
+        schedule.RStartDim.Min = minResistanceVal;
         schedule.RStartDim.Max = maxResistanceVal;
-        schedule.RStopDim.Min = invertedStopVal;
+        schedule.RStopDim.Min = minResistanceVal;
         schedule.RStopDim.Max = maxResistanceVal;
-        schedule.RTurnOff.Min = invertedStopVal;
+        schedule.RTurnOff.Min = minResistanceVal;
         schedule.RTurnOff.Max = maxResistanceVal;
     }
 

@@ -156,9 +156,9 @@ internal abstract class MtpIndoorScriptBase : FeatureGenerics.Scripts.FeatureScr
     /// <summary>
     /// Values are added in column order: dim start, dim stop, switch off.
     /// </summary>
-    protected void AddTempValueRow(int dimStart, int dimstop, int switchOff)
+    protected void AddTempValueRow(int dimStart, int dimStop, int switchOff)
     {
-        FeatureData[Utility.FeatureSet.MtpIndoor.TempValues].Rows.Add(dimStart, dimstop, switchOff);
+        FeatureData[Utility.FeatureSet.MtpIndoor.TempValues].Rows.Add(dimStart, dimStop, switchOff);
     }
 
     protected void AddDimLevelRow(int dimLevel)

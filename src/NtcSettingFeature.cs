@@ -14,7 +14,7 @@ internal enum NtcSetting
     Ntc1,
     Ntc2,
     Ntc3,
-    LedLightEnignes
+    LedLightEngines
 }
 
 internal partial class NtcSettingFeature
@@ -28,7 +28,7 @@ internal partial class NtcSettingFeature
         NtcSetting.Ntc1,
         NtcSetting.Ntc2,
         NtcSetting.Ntc3,
-        NtcSetting.LedLightEnignes,
+        NtcSetting.LedLightEngines,
         NtcSetting.Disabled,
         NtcSetting.Disabled,
         NtcSetting.Disabled

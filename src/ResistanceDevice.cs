@@ -18,7 +18,7 @@ internal class ResistanceDevice : DimmingDeviceB
     #region Constructors
 
     /// <summary>
-    /// The table columns are beta first, then resistance. HandleReducerBetaValue fills rows by
+    /// The table columns are beta first, then resistance. HandleReducerResistanceBank fills rows by
     /// position, so both must change together.
     /// </summary>
     internal ResistanceDevice(ICommunicationManager commManager)
@@ -85,8 +85,8 @@ internal class ResistanceDevice : DimmingDeviceB
     {
         // Beta must be requested before resistance, because the resistance reply completes the row
         // using the cached beta value.
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(28), (byte)Constants.GetInt32(3), HandleReducerBetaValue, node);
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(29), (byte)Constants.GetInt32(3), HandleReducerBetaValue, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(28), (byte)Constants.GetInt32(3), HandleReducerResistanceBank, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(29), (byte)Constants.GetInt32(3), HandleReducerResistanceBank, node);
     }
 
     private void WriteReducerResistanceBank(int resistance, int betaValue, NetworkNode node)
@@ -107,7 +107,7 @@ internal class ResistanceDevice : DimmingDeviceB
         LockMemoryBank((ushort)Constants.GetInt32(26), node);
     }
 
-    private void HandleReducerBetaValue(CommunicationMessage message)
+    private void HandleReducerResistanceBank(CommunicationMessage message)
     {
         var addr = message.Addr;
 

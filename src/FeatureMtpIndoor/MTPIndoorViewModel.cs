@@ -44,7 +44,7 @@ namespace FeatureMtpIndoor
             Parameters[MTPIndoorParameters.Resistancevalue].ParameterChanged += ResistancevalueChanged;
             Parameters[MTPIndoorParameters.MinValueDistance].ParameterChanged += MinValueDistanceChanged;
             Parameters[MTPIndoorParameters.HasTurnOffPoint].ParameterChanged += HasTurnOffPointChanged;
-            Parameters[MTPIndoorParameters.LedLightEnginesEnabled].ParameterChanged += LedlightengineschangedChanged;
+            Parameters[MTPIndoorParameters.LedLightEnginesEnabled].ParameterChanged += LedLightEnginesEnabledChanged;
             Parameters[MTPIndoorParameters.SelectedResistance].ParameterChanged += SelectedResistanceChanged;
             _subscribed=true;
         }
@@ -57,7 +57,7 @@ namespace FeatureMtpIndoor
             Parameters[MTPIndoorParameters.Resistancevalue].ParameterChanged -= ResistancevalueChanged;
             Parameters[MTPIndoorParameters.MinValueDistance].ParameterChanged -= MinValueDistanceChanged;
             Parameters[MTPIndoorParameters.HasTurnOffPoint].ParameterChanged -= HasTurnOffPointChanged;
-            Parameters[MTPIndoorParameters.LedLightEnginesEnabled].ParameterChanged -= LedlightengineschangedChanged;
+            Parameters[MTPIndoorParameters.LedLightEnginesEnabled].ParameterChanged -= LedLightEnginesEnabledChanged;
             Parameters[MTPIndoorParameters.SelectedResistance].ParameterChanged -= SelectedResistanceChanged;
             _subscribed = false;
         }
@@ -129,7 +129,7 @@ namespace FeatureMtpIndoor
             InvokePropertyChanged(MTPIndoorParameters.HasTurnOffPoint);
         }
 
-        private void LedlightengineschangedChanged(object sender, EventArgs eventArgs)
+        private void LedLightEnginesEnabledChanged(object sender, EventArgs eventArgs)
         {
             UnsubscribeEvents();
 

@@ -85,9 +85,9 @@ internal static class NtcOnLedSetValidation
         }
         // Correction only acts when a range, order or distance rule is broken; valid values stay
         // untouched.
-        bool validator = HasErrors(concreteViewModel);
+        bool hasErrors = HasErrors(concreteViewModel);
 
-        if (!validator)
+        if (!hasErrors)
         {
             return;
         }
@@ -106,7 +106,7 @@ internal static class NtcOnLedSetValidation
     }
 
     /// <summary>
-    /// Validators the has errors.
+    /// Tells whether any rule that ValidateResistanceModel checks is broken.
     /// </summary>
     /// <param name="concreteViewModel">The concreteViewModel.</param>
     /// <returns></returns>

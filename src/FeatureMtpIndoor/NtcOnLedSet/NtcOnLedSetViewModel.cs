@@ -1,7 +1,7 @@
 namespace FeatureMtpIndoor.NtcOnLedSet
 {
     /// <summary>
-    /// The ViewModel of the NtcSettings Feature
+    /// The ViewModel of the NtcOnLedSet Feature
     /// </summary>
     public sealed class NtcOnLedSetViewModel : NtcOnLedSetViewModelData
     {
@@ -9,7 +9,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         /// Initializes a new instance of the <see cref="NtcOnLedSetViewModelData" /> class.
         /// </summary>
         /// <param name="featureId">The feature id.</param>
-        /// <param name="readableName">Name of the readable.</param>
+        /// <param name="readableName">The name shown to users.</param>
         /// <param name="featureVersion">The feature version (optional).</param>
         /// <param name="featureIdExtension">The featureId extension (optional).</param>
         public NtcOnLedSetViewModel(string featureId, string readableName, int featureVersion = 1,
@@ -22,7 +22,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         }
 
         /// <summary>
-        /// Copy the content of the sharedConcreteModel to this concrete view model.
+        /// Copy the content of the model to this concrete view model.
         /// </summary>
         /// <param name="model">The viewModel.</param>
         public override void Copy(FeatureGenerics.ViewModel.FeatureViewModel model)

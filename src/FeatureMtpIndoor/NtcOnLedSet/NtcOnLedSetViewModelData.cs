@@ -54,7 +54,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         {
             get
             {
-                return ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RStartDim;
+                return Schedule.RStartDim;
             }
         }
 
@@ -65,7 +65,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         {
             get
             {
-                return ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RStopDim;
+                return Schedule.RStopDim;
             }
         }
 
@@ -76,7 +76,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         {
             get
             {
-                return ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).DimLevel;
+                return Schedule.DimLevel;
             }
         }
 
@@ -185,7 +185,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         }
 
         /// <summary>
-        /// Extended the equalsengineering from other.
+        /// Compares what the parameters don't hold: the AOC warning flag.
         /// </summary>
         /// <param name="other">The other.</param>
         /// <returns></returns>
@@ -196,7 +196,7 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         }
 
         /// <summary>
-        /// Has no subscriber in the shown code; MinValueDistance changes go to OnParameterChanged.
+        /// Has no subscriber; MinValueDistance changes go to OnParameterChanged.
         /// </summary>
         private void OnMinValueDistanceChanged(object sender, EventArgs e)
         {
@@ -227,13 +227,13 @@ namespace FeatureMtpIndoor.NtcOnLedSet
         {
             HasEnabled = false;
             ShowAocWarning = false;
-            ((Parameter<bool>)Parameters[MTPIndoorParameters.HasTurnOffPoint]).Value = true;
-            ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RTurnOff.Min = 50;
-            ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RTurnOff.Max = 100;
-            ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).RTurnOff.Value = 60;
-            ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).DimLevel.Max = 100;
-            ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).DimLevel.Min = 0;
-            ((MTPIndoorSchedule)Parameters[MTPIndoorParameters.Schedule]).DimLevel.Value = 80;
+            HasTurnOffPoint.Value = true;
+            Schedule.RTurnOff.Min = 50;
+            Schedule.RTurnOff.Max = 100;
+            Schedule.RTurnOff.Value = 60;
+            Schedule.DimLevel.Max = 100;
+            Schedule.DimLevel.Min = 0;
+            Schedule.DimLevel.Value = 80;
         }
     }
 }

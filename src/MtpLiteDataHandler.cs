@@ -18,7 +18,7 @@ internal class MtpLiteDataHandler : FeatureDataHandlerBase, IFileDataHandler
 
     }
 
-    private MTPLiteViewModelData MTPLiteModel => (MTPLiteViewModelData)TempModel;
+    private MTPLiteViewModelData TempModelData => (MTPLiteViewModelData)TempModel;
 
     public bool IsDataValidForSaving()
     {
@@ -101,7 +101,7 @@ internal class MtpLiteDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // Received data for any other feature name is fetched but ignored.
         if (featureName == FeatureSet.MtpLite.Enabled)
         {
-            SetEnabledFeatureDataTable(table, MTPLiteModel);
+            SetEnabledFeatureDataTable(table, TempModelData);
         }
     }
 

@@ -8,11 +8,7 @@ using NetworkLayout;
 
 internal class MtpLiteScript : MtpLiteScriptBase
 {
-    /// <summary>
-    /// This decimal value is the same as the 0xCF06 that UsedMemoryBanks returns, and the two must
-    /// stay in step.
-    /// </summary>
-    private const UInt16 FEATURE_MB = 52998;
+    private const UInt16 FEATURE_MB = 0xCF06;
 
     private const Byte ENABLED_ADDR = 17;
 
@@ -21,7 +17,7 @@ internal class MtpLiteScript : MtpLiteScriptBase
 
     public override List<UInt16> UsedMemoryBanks()
     {
-        return new List<UInt16>() { 0xCF06 }; // match the FEATURE_MB
+        return new List<UInt16>() { FEATURE_MB };
     }
 
     internal override void ReadEnabledFromNode(NetworkNode node)

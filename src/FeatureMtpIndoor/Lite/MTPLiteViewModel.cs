@@ -1,5 +1,3 @@
-using FeatureMtpIndoor.Lite;
-
 namespace FeatureMtpIndoor.Lite
 {
     public sealed class MTPLiteViewModel : MTPLiteViewModelData

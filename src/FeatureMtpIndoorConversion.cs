@@ -105,21 +105,21 @@ internal class
 
         // Only the first row is carried over. The old table needs at least one row holding ints in
         // all six Channel columns, or these casts throw.
-        var firmware = (int) oldDataTable.Rows[0]["Channel 1"];
-        var topNum = (int) oldDataTable.Rows[0]["Channel 2"];
-        var testMode = (int) oldDataTable.Rows[0]["Channel 3"];
-        var vin = (int) oldDataTable.Rows[0]["Channel 4"];
-        var iin = (int) oldDataTable.Rows[0]["Channel 5"];
-        var temperature = (int) oldDataTable.Rows[0]["Channel 6"];
+        var channel1 = (int) oldDataTable.Rows[0]["Channel 1"];
+        var channel2 = (int) oldDataTable.Rows[0]["Channel 2"];
+        var channel3 = (int) oldDataTable.Rows[0]["Channel 3"];
+        var channel4 = (int) oldDataTable.Rows[0]["Channel 4"];
+        var channel5 = (int) oldDataTable.Rows[0]["Channel 5"];
+        var channel6 = (int) oldDataTable.Rows[0]["Channel 6"];
 
         // Upgraded data gets Device info set to true.
         newTable.Rows.Add(
-            firmware,
-            topNum,
-            testMode,
-            vin,
-            iin, 
-            temperature, 
+            channel1,
+            channel2,
+            channel3,
+            channel4,
+            channel5, 
+            channel6, 
             true);
 
         data.ItemData[FeatureSet.MtpIndoor.Values].FeatureData = newTable;

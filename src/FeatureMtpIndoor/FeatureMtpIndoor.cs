@@ -1,7 +1,5 @@
 namespace FeatureMtpIndoor
 {
-    using global::FeatureMtpIndoor;
-
     using Utility;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using global::FeatureMtpIndoor;
 using global::FeatureMtpIndoor.NtcOnLedSet;
 
 using Utility;

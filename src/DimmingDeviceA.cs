@@ -37,21 +37,21 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
     #region FeatureMtpIndoor implementations
 
     /// <summary>
-    /// These three reads are answered one by one through ProcessMessage. It only adds
+    /// These three reads are answered one by one through HandleTempValueMessage. It only adds
     /// a row when the third reply arrives, so this order of requests matters.
     /// </summary>
-    protected override void ApplyTempNodeUpdate(NetworkNode node)
+    protected override void ReadTempValuesFromNode(NetworkNode node)
     {
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(7), (byte)Constants.GetInt32(3), ProcessMessage, node);
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(27), (byte)Constants.GetInt32(3), ProcessMessage, node);
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(19), (byte)Constants.GetInt32(3), ProcessMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(7), (byte)Constants.GetInt32(3), HandleTempValueMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(27), (byte)Constants.GetInt32(3), HandleTempValueMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(19), (byte)Constants.GetInt32(3), HandleTempValueMessage, node);
     }
 
     /// <summary>
     /// Each reply carries two data bytes. They are combined in the opposite order to
     /// DimmingDeviceB: one byte is shifted up and the other added.
     /// </summary>
-    protected override void ProcessMessage(CommunicationMessage message)
+    protected override void HandleTempValueMessage(CommunicationMessage message)
     {
         var addr = message.Addr;
 
@@ -85,15 +85,15 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
     }
 
     /// <summary>
-    /// Reads the single dim level register and routes the reply to ProcessIncomingMessage instead
-    /// of ProcessMessage.
+    /// Reads the single dim level register and routes the reply to HandleDimLevelMessage instead
+    /// of HandleTempValueMessage.
     /// </summary>
-    protected override void ApplyDimLevelNodeUpdate(NetworkNode node)
+    protected override void ReadDimLevelFromNode(NetworkNode node)
     {
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(6), (byte)Constants.GetInt32(0), ProcessIncomingMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(6), (byte)Constants.GetInt32(0), HandleDimLevelMessage, node);
     }
 
-    protected override void ProcessIncomingMessage(CommunicationMessage message)
+    protected override void HandleDimLevelMessage(CommunicationMessage message)
     {
         AddDimLevelRow(Convert.ToInt32(message.Data[Constants.GetInt32(2)]));
     }
@@ -163,7 +163,7 @@ internal class DimmingDeviceA : MtpIndoorScriptBase
 
         UnlockMemoryBank((ushort)Constants.GetInt32(26), node);
 
-        // The level goes into a fresh buffer at the same index ProcessIncomingMessage reads from,
+        // The level goes into a fresh buffer at the same index HandleDimLevelMessage reads from,
         // so writing a value and reading it back uses one layout.
         var array = new byte[Constants.GetInt32(0)];
         array[Constants.GetInt32(2)] = dimLevelArray;

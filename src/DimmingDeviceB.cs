@@ -39,18 +39,18 @@ internal class DimmingDeviceB : MtpIndoorScriptBase
     /// The replies must arrive in this order. A row is only added on the third reply, using the two
     /// values cached before it.
     /// </summary>
-    protected override void ApplyTempNodeUpdate(NetworkNode node)
+    protected override void ReadTempValuesFromNode(NetworkNode node)
     {
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(7), (byte)Constants.GetInt32(3), ProcessMessage, node);
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(27), (byte)Constants.GetInt32(3), ProcessMessage, node);
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(19), (byte)Constants.GetInt32(3), ProcessMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(7), (byte)Constants.GetInt32(3), HandleTempValueMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(27), (byte)Constants.GetInt32(3), HandleTempValueMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(19), (byte)Constants.GetInt32(3), HandleTempValueMessage, node);
     }
 
     /// <summary>
     /// The two reply bytes are combined in the reverse order of DimmingDeviceA, which matches the
     /// byte order used by the writes in this class.
     /// </summary>
-    protected override void ProcessMessage(CommunicationMessage message)
+    protected override void HandleTempValueMessage(CommunicationMessage message)
     {
         var addr = message.Addr;
 
@@ -82,15 +82,15 @@ internal class DimmingDeviceB : MtpIndoorScriptBase
         AddTempValueRow(_dimStart, _dimStop, _switchOff);
     }
 
-    protected override void ApplyDimLevelNodeUpdate(NetworkNode node)
+    protected override void ReadDimLevelFromNode(NetworkNode node)
     {
-        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(6), (byte)Constants.GetInt32(0), ProcessIncomingMessage, node);
+        ReadMemoryBank((ushort)Constants.GetInt32(26), (byte)Constants.GetInt32(6), (byte)Constants.GetInt32(0), HandleDimLevelMessage, node);
     }
 
     /// <summary>
     /// Reads the same buffer index that ApplyDimLevelNode writes to.
     /// </summary>
-    protected override void ProcessIncomingMessage(CommunicationMessage message)
+    protected override void HandleDimLevelMessage(CommunicationMessage message)
     {
         AddDimLevelRow(Convert.ToInt32(message.Data[Constants.GetInt32(2)]));
     }

@@ -18,14 +18,14 @@ internal abstract class MtpIndoorScriptBase : FeatureGenerics.Scripts.FeatureScr
     #region <AbstractMembers>
 
     /// <summary>
-    /// Handles the temperature values of a node once the queued action runs.
+    /// Reads the temperature values of a node once the queued action runs.
     /// </summary>
-    protected abstract void ApplyTempNodeUpdate(NetworkNode node);
+    protected abstract void ReadTempValuesFromNode(NetworkNode node);
 
     /// <summary>
-    /// Handles the dim level of a node once the queued action runs.
+    /// Reads the dim level of a node once the queued action runs.
     /// </summary>
-    protected abstract void ApplyDimLevelNodeUpdate(NetworkNode node);
+    protected abstract void ReadDimLevelFromNode(NetworkNode node);
 
     protected abstract void ApplyDimRangeSwitch(int dimStart, int dimStop, int switchOff, NetworkNode node);
 
@@ -33,9 +33,9 @@ internal abstract class MtpIndoorScriptBase : FeatureGenerics.Scripts.FeatureScr
 
     protected abstract void ApplyDimLevelNode(int dimLevel, NetworkNode node);
 
-    protected abstract void ProcessMessage(CommunicationMessage message);
+    protected abstract void HandleTempValueMessage(CommunicationMessage message);
 
-    protected abstract void ProcessIncomingMessage(CommunicationMessage message);
+    protected abstract void HandleDimLevelMessage(CommunicationMessage message);
 
     #endregion <AbstractMembers>
 
@@ -78,7 +78,7 @@ internal abstract class MtpIndoorScriptBase : FeatureGenerics.Scripts.FeatureScr
     {
         // Clearing first lets the queued read refill the table without leaving older rows behind.
         FeatureData[Utility.FeatureSet.MtpIndoor.TempValues].Clear();
-        QueueAction(()=>ApplyTempNodeUpdate(node), Utility.FeatureSet.MtpIndoor.TempValues, ReadWriteStatus.Read, node);                        
+        QueueAction(()=>ReadTempValuesFromNode(node), Utility.FeatureSet.MtpIndoor.TempValues, ReadWriteStatus.Read, node);                        
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ internal abstract class MtpIndoorScriptBase : FeatureGenerics.Scripts.FeatureScr
     internal void SubmitDimLevelNode(NetworkLayout.NetworkNode node)
     {
         FeatureData[Utility.FeatureSet.MtpIndoor.DimLevel].Clear();
-        QueueAction(()=>ApplyDimLevelNodeUpdate(node), Utility.FeatureSet.MtpIndoor.DimLevel, ReadWriteStatus.Read, node);
+        QueueAction(()=>ReadDimLevelFromNode(node), Utility.FeatureSet.MtpIndoor.DimLevel, ReadWriteStatus.Read, node);
     }
 
     internal void SubmitTempRangeSwitch(int dimStart, int dimStop, int switchOff, NetworkLayout.NetworkNode node)
